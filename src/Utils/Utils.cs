@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics;
 using System.IO;
-using MediaPortal.Util;
 using System.Windows;
 using MediaPortal.Profile;
 
@@ -92,7 +91,7 @@ namespace PureVision_BasicHome_Editor.Utils
                     if ((File.GetAttributes(directory) & FileAttributes.Hidden) != FileAttributes.Hidden)
                     {
                         // get the new path
-                        string newPath = Path.Combine(nPath, directory.Substring(directory.LastIndexOf('\\') + 1));
+                        string newPath = Path.Combine(nPath, directory.Substring(directory.LastIndexOf(Path.DirectorySeparatorChar) + 1));
                         // create the dir before copying its files
                         Directory.CreateDirectory(newPath);
                         // do drill-down
