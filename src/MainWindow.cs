@@ -166,8 +166,10 @@ namespace PureVision_BasicHome_Editor
 
             if (reload)
             {
-                // ItemsSource is assigned again because the List raises no change notifications,
-                // so refilling it in place would not update the combo box.
+                // The List raises no change notifications and is the same instance, so only the
+                // refresh at EndInit shows the refilled list; the selection is set before it, so it
+                // already points at the refilled list's layout.
+                _layoutGrid.layoutsComboBox.BeginInit();
                 _layoutGrid.layoutsComboBox.ItemsSource = _layouts;
                 if (_selectedLayout != null)
                 {
@@ -177,6 +179,7 @@ namespace PureVision_BasicHome_Editor
                 {
                     _layoutGrid.layoutsComboBox.SelectedIndex = 0;
                 }
+                _layoutGrid.layoutsComboBox.EndInit();
             }
 
             // Only one of the two grids is kept in mainGrid at a time; the editor's grid is
@@ -241,11 +244,12 @@ namespace PureVision_BasicHome_Editor
                 _layoutGrid.layoutsComboBox.BeginInit();
                 _layouts.Remove(_selectedLayout);
                 int index = _layoutGrid.layoutsComboBox.SelectedIndex;
-                // Moves the selection to the previous entry; deleting the first entry keeps index
-                // 0, e.g. deleting index 0 gives -1, which is clamped to 0.
+                // Moves the selection to the previous entry; deleting the first entry selects the
+                // new first entry, e.g. deleting index 0 gives -1, which is clamped to 0. The entry
+                // is selected by item, as the same index would change nothing before the refresh.
                 index--;
                 if (index < 0) index = 0;
-                _layoutGrid.layoutsComboBox.SelectedIndex = index;
+                _layoutGrid.layoutsComboBox.SelectedItem = _layouts[index];
                 _layoutGrid.layoutsComboBox.EndInit();
             }
         }
