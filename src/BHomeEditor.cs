@@ -1104,7 +1104,7 @@ namespace PureVision_BasicHome_Editor
                 int index = labelListView.SelectedIndex;
                 BHMainItem selectedItem = buttonListView.SelectedItem as BHMainItem;
                 selectedItem.subItems[index] = ie.theItem;
-                labelListView.SelectedIndex = index;
+                labelListView.SelectedItem = ie.theItem;
                 labelListView.EndInit();
             }
             rec_overlay.Visibility = Visibility.Hidden;
