@@ -942,7 +942,8 @@ namespace PureVision_BasicHome_Editor
         /// <summary>
         /// Returns "no" for an empty list. Otherwise it returns the base condition and the focus
         /// checks of all listed items, e.g. base "X" with IDs 210 and 223 gives
-        /// "X+[control.hasfocus(210)|control.hasfocus(223)]".
+        /// "X+[control.hasfocus(210)|control.hasfocus(223)]". The ID-200 button is checked under
+        /// the id "2" it is saved under.
         /// </summary>
         private string BuildRAVisibleCondition(List<BHMainItem> items, string visibleCondition)
         {
@@ -954,7 +955,7 @@ namespace PureVision_BasicHome_Editor
                 string tmp = string.Empty;
                 foreach (BHMainItem item in items)
                 {
-                    tmp = this.focusConditionString + item.ID.ToString() + ")";
+                    tmp = this.focusConditionString + (item.ID != firstItemID ? item.ID.ToString() : this.idPrefix.ToString()) + ")";
                     if (!isFirst)
                     {
                         sb.Append("|" + tmp);
