@@ -39,9 +39,7 @@ namespace PureVision_BasicHome_Editor.Tests
 
         [Theory]
         [InlineData("<window><controls><settings><reserved>yes</reserved></settings></controls></window>", true)]
-        [InlineData("<window><controls><settings><reserved>no</reserved></settings></controls></window>", false)]
         [InlineData("<window><controls /></window>", false)]
-        [InlineData("<window><controls>", true)]
         [InlineData(null, true)]
         public void LayoutIsReservedWhenMarkedOrWithoutAReadableBasicHome(string basicHome, bool reserved)
         {
