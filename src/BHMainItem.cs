@@ -37,8 +37,8 @@ namespace PureVision_BasicHome_Editor
                 // Hiding an item overwrites its label and images with the placeholders.
                 if (!value)
                 {
-                    NoFocusImage = "tb-infofocus.png";
-                    FocusImage = "tb-infonofocus.png";
+                    NoFocusImage = "tb-infonofocus.png";
+                    FocusImage = "tb-infofocus.png";
                     Label = "(Empty)";
                 }
                 _visible = value;

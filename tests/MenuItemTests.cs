@@ -17,8 +17,8 @@ namespace PureVision_BasicHome_Editor.Tests
             item.Visible = false;
 
             Assert.Equal("(Empty)", item.Label);
-            Assert.Equal("tb-infofocus.png", item.NoFocusImage);
-            Assert.Equal("tb-infonofocus.png", item.FocusImage);
+            Assert.Equal("tb-infonofocus.png", item.NoFocusImage);
+            Assert.Equal("tb-infofocus.png", item.FocusImage);
         }
 
         [Fact]
