@@ -354,8 +354,8 @@ namespace PureVision_BasicHome_Editor
         /// <summary>
         /// Writes BasicHome.xml, one BasicHomeButtons&lt;ID&gt;.xml per visible main item, the
         /// recently-added file and common.rss.xml into layout.FullPath, all built from
-        /// template.xml. Hidden main items and hidden sub items are left out. The news-feed step
-        /// reads items[0], so at least one visible main item is expected.
+        /// template.xml. Hidden main items and hidden sub items are left out; with no visible main
+        /// item the layout is saved without buttons.
         /// </summary>
         internal void SaveItems(BHLayout layout)
         {
@@ -383,6 +383,10 @@ namespace PureVision_BasicHome_Editor
             }
 
 
+            // The first visible button is written with the id "2" when it has ID 200, otherwise
+            // with its ID; with no visible button it is "2".
+            int firstID = items.Count > 0 && items[0].ID != firstItemID ? items[0].ID : int.Parse(idPrefix.ToString());
+
             // OnLeft and OnRight
             for (int i = 0; i < items.Count; i++)
             {
@@ -394,17 +398,17 @@ namespace PureVision_BasicHome_Editor
                 }
                 else if (i == 1)
                 {
-                    theItem.OnLeft = int.Parse(idPrefix.ToString());
+                    theItem.OnLeft = firstID;
                 }
                 else
                 {
                     theItem.OnLeft = items[i - 1].ID;
                 }
 
-                // Right of the last button wraps to control "2".
+                // Right of the last button wraps to the first visible button.
                 if (i == items.Count - 1)
                 {
-                    theItem.OnRight = int.Parse(idPrefix.ToString());
+                    theItem.OnRight = firstID;
                 }
                 else
                 {
@@ -427,11 +431,11 @@ namespace PureVision_BasicHome_Editor
                     BHMainItem theSubItem = theItem.subItems[k];
                     if (k == 0)
                     {
-                        // The first sub item of the first visible main item points up at "2"; all
-                        // others point up at their own main ID.
+                        // The first sub item of the first visible main item points up at that
+                        // button's written id; all others point up at their own main ID.
                         if (i == 0)
                         {
-                            theSubItem.OnUp = int.Parse(idPrefix.ToString());
+                            theSubItem.OnUp = firstID;
                         }
                         else
                         {
@@ -496,7 +500,7 @@ namespace PureVision_BasicHome_Editor
             // With no visible items, defaultcontrol keeps the template's value.
             if (items.Count > 0)
             {
-                root.SelectSingleNode("defaultcontrol").InnerText = this.idPrefix.ToString();
+                root.SelectSingleNode("defaultcontrol").InnerText = firstID.ToString();
             }
 
             XmlNode rootControls = root.SelectSingleNode("controls");
@@ -900,10 +904,10 @@ namespace PureVision_BasicHome_Editor
 
             XmlNode upNode = rssControl.SelectSingleNode("onup");
             // Up and down from the news-feed control both go to the first visible main button.
-            upNode.InnerText = items[0].ID != firstItemID ? items[0].ID.ToString() : this.idPrefix.ToString();
+            upNode.InnerText = firstID.ToString();
 
             XmlNode downNode = rssControl.SelectSingleNode("ondown");
-            downNode.InnerText = items[0].ID != firstItemID ? items[0].ID.ToString() : this.idPrefix.ToString();
+            downNode.InnerText = firstID.ToString();
 
             rssControls.AppendChild(rssControl);
             newDocRss.Save(pathRSS);
