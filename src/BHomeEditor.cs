@@ -1092,6 +1092,11 @@ namespace PureVision_BasicHome_Editor
         private void EditSubItem()
         {
             BHMainItem item = (BHMainItem)labelListView.SelectedItem;
+            if (item == null)
+            {
+                return;
+            }
+
             BHMainItem newitem = (BHMainItem)item.Clone();
             PureVision_BasicHome_Editor.ItemEditor.ItemEditorBase ie = new PureVision_BasicHome_Editor.ItemEditor.ItemEditorBase(newitem, false);
             Window parentWindow = PureVision_BasicHome_Editor.Utils.Utils.FindParentWindow(this);
@@ -1222,6 +1227,11 @@ namespace PureVision_BasicHome_Editor
         private void EditMainItem()
         {
             BHMainItem item = (BHMainItem)buttonListView.SelectedItem;
+            if (item == null)
+            {
+                return;
+            }
+
             BHMainItem newitem = (BHMainItem)item.Clone();
             PureVision_BasicHome_Editor.ItemEditor.ItemEditorBase ie = new PureVision_BasicHome_Editor.ItemEditor.ItemEditorBase(newitem, true);
             Window parentWindow = PureVision_BasicHome_Editor.Utils.Utils.FindParentWindow(this);
