@@ -237,6 +237,7 @@ namespace PureVision_BasicHome_Editor
                 catch (Exception ex)
                 {
                     MessageBox.Show("Could not delete the layout. Error message: " + ex.Message, App.AppName, MessageBoxButton.OK, MessageBoxImage.Hand);
+                    return;
                 }
 
                 // BeginInit and EndInit group the list removal and the index change into one
