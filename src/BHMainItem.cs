@@ -174,9 +174,9 @@ namespace PureVision_BasicHome_Editor
         {
             BHMainItem item = new BHMainItem();
 
-            // Setting Visible to true keeps the copied label and images from being replaced by
+            // Visible is copied first, so the copied label and images are not replaced by
             // placeholders. subItems is shared with the original, not copied.
-            item.Visible = true;
+            item.Visible = Visible;
             item.Backdrop = Backdrop;
             item.FocusImage = FocusImage;
             item.HoverImage = HoverImage;
@@ -185,6 +185,11 @@ namespace PureVision_BasicHome_Editor
             item.InternalName = InternalName;
             item.Label = Label;
             item.NoFocusImage = NoFocusImage;
+            item.PosX = PosX;
+            item.OnUp = OnUp;
+            item.OnDown = OnDown;
+            item.OnLeft = OnLeft;
+            item.OnRight = OnRight;
             item.subItems = subItems;
             return item;
         }

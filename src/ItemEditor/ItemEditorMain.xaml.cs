@@ -157,7 +157,6 @@ namespace PureVision_BasicHome_Editor.ItemEditor
 
                     var data = DataContext as BHMainItem;
                     // The item is replaced with a clone so the bindings refresh with the new path.
-                    // Clone does not copy the OnUp, OnDown, OnLeft, OnRight or PosX values.
                     var item = data.Clone() as BHMainItem;
                     switch (button.Name)
                     {
