@@ -421,9 +421,9 @@ namespace PureVision_BasicHome_Editor
                 }
                 else
                 {
-                    // 1111 is the same value as weatherID. It is used when there are no sub items,
-                    // and as the down target of the last sub item.
-                    theItem.OnDown = 1111;
+                    // weatherID is used when there are no sub items, and as the down target of
+                    // the last sub item.
+                    theItem.OnDown = weatherID;
                 }
 
                 for (int k = 0; k < theItem.subItems.Count; k++)
@@ -449,7 +449,7 @@ namespace PureVision_BasicHome_Editor
 
                     if (k == theItem.subItems.Count - 1)
                     {
-                        theSubItem.OnDown = 1111;
+                        theSubItem.OnDown = weatherID;
                     }
                     else
                     {
