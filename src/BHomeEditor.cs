@@ -319,24 +319,24 @@ namespace PureVision_BasicHome_Editor
                                                 int idParsed = int.Parse(id.InnerText);
                                                 if (idParsed > item.ID && idParsed < item.FocusedID)
                                                 {
-                                                    int labelIdParsed = int.Parse(id.InnerText[idLength - 1].ToString()) - 1;
+                                                    int subIndex = int.Parse(id.InnerText[idLength - 1].ToString()) - 1;
                                                     XmlNode label = groupNode.SelectSingleNode("label");
                                                     // A sub button with a missing or empty label is
                                                     // loaded as hidden.
                                                     if (label == null || string.IsNullOrEmpty(label.InnerText))
                                                     {
-                                                        item.subItems[labelIdParsed].Visible = false;
+                                                        item.subItems[subIndex].Visible = false;
                                                     }
                                                     else
                                                     {
-                                                        item.subItems[labelIdParsed].Label = label.InnerText;
-                                                        item.subItems[labelIdParsed].Visible = true;
+                                                        item.subItems[subIndex].Label = label.InnerText;
+                                                        item.subItems[subIndex].Visible = true;
                                                     }
 
                                                     XmlNode hyperlink = groupNode.SelectSingleNode("hyperlink");
                                                     if (hyperlink != null)
                                                     {
-                                                        item.subItems[labelIdParsed].HyperLink = hyperlink.InnerText;
+                                                        item.subItems[subIndex].HyperLink = hyperlink.InnerText;
                                                     }
                                                 }
                                             }
@@ -367,11 +367,11 @@ namespace PureVision_BasicHome_Editor
                 if (item.Visible)
                 {
                     BHMainItem newItem = item.Clone() as BHMainItem;
-                    BHMainItem[] array = new BHMainItem[newItem.subItems.Count];
-                    newItem.subItems.CopyTo(array);
+                    BHMainItem[] subItemsCopy = new BHMainItem[newItem.subItems.Count];
+                    newItem.subItems.CopyTo(subItemsCopy);
                     // Iterates a copy because removing from newItem.subItems while enumerating
                     // that same list would throw InvalidOperationException.
-                    foreach (BHMainItem theItem in array)
+                    foreach (BHMainItem theItem in subItemsCopy)
                     {
                         if (!theItem.Visible)
                         {
@@ -656,7 +656,7 @@ namespace PureVision_BasicHome_Editor
                     XmlNode hoverSkeleton = skeletonDoc.DocumentElement.SelectSingleNode("skeletonSub/hovers");
                     // Hover images are collected in a separate node and only appended after the
                     // sub-item group, so they follow the group in document order.
-                    XmlNode subItems = newBHomeDoc.ImportNode(hoverSkeleton, true);
+                    XmlNode hovers = newBHomeDoc.ImportNode(hoverSkeleton, true);
 
 
 
@@ -687,11 +687,11 @@ namespace PureVision_BasicHome_Editor
                         visibleCondition = control.SelectSingleNode("visible");
                         visibleCondition.InnerText = visibleCondition.InnerText.Replace("xyz", subItem.ID.ToString());
 
-                        subItems.AppendChild(control);
+                        hovers.AppendChild(control);
                     }
 
                     rootControlsSub.AppendChild(subGroup);
-                    AppendChildNodes(rootControlsSub, subItems);
+                    AppendChildNodes(rootControlsSub, hovers);
                 }
 
                 template = skeletonDoc.DocumentElement.SelectSingleNode("controltemplates/hoverimage/control");
@@ -800,17 +800,17 @@ namespace PureVision_BasicHome_Editor
 
             string pathRA = Path.Combine(directoryPath, "BasicHomeInfoRecentlyAdded.xml");
             XmlDocument newDocRA = new XmlDocument();
-            XmlNode root1 = skeletonDoc.DocumentElement.SelectSingleNode("skeletonRA/window");
-            XmlNode rootNew1 = newDocRA.ImportNode(root1, true);
-            newDocRA.AppendChild(rootNew1);
-            rootNew1 = newDocRA.DocumentElement;
+            XmlNode skeletonRA = skeletonDoc.DocumentElement.SelectSingleNode("skeletonRA/window");
+            XmlNode rootRA = newDocRA.ImportNode(skeletonRA, true);
+            newDocRA.AppendChild(rootRA);
+            rootRA = newDocRA.DocumentElement;
 
             string visiblePictures = skeletonDoc.DocumentElement.SelectSingleNode("values/visiblepictures").InnerText;
             string visibleMovPics = skeletonDoc.DocumentElement.SelectSingleNode("values/visiblemovpics").InnerText;
             string visibleRecordings = skeletonDoc.DocumentElement.SelectSingleNode("values/visiblerecordings").InnerText;
             string visibleTVSeries = skeletonDoc.DocumentElement.SelectSingleNode("values/visibletvseries").InnerText;
             string visibleMusic = skeletonDoc.DocumentElement.SelectSingleNode("values/visiblemusic").InnerText;
-            XmlNode controls = rootNew1.SelectSingleNode("controls");
+            XmlNode controls = rootRA.SelectSingleNode("controls");
             foreach (XmlNode imageNode in controls.ChildNodes)
             {
                 XmlNode visibleNode = imageNode.SelectSingleNode("visible");
@@ -894,11 +894,11 @@ namespace PureVision_BasicHome_Editor
             // Common RSS
             string pathRSS = Path.Combine(directoryPath, "common.rss.xml");
             XmlDocument newDocRss = new XmlDocument();
-            XmlNode root2 = skeletonDoc.DocumentElement.SelectSingleNode("skeletonrss/window");
-            XmlNode rootNew2 = newDocRss.ImportNode(root2, true);
-            newDocRss.AppendChild(rootNew2);
-            rootNew2 = newDocRss.DocumentElement;
-            XmlNode rssControls = rootNew2.SelectSingleNode("controls");
+            XmlNode skeletonRss = skeletonDoc.DocumentElement.SelectSingleNode("skeletonrss/window");
+            XmlNode rootRss = newDocRss.ImportNode(skeletonRss, true);
+            newDocRss.AppendChild(rootRss);
+            rootRss = newDocRss.DocumentElement;
+            XmlNode rssControls = rootRss.SelectSingleNode("controls");
             XmlNode rssTemplate = skeletonDoc.DocumentElement.SelectSingleNode("controltemplates/rsscontrol/control");
             XmlNode rssControl = newDocRss.ImportNode(rssTemplate, true);
 
@@ -956,17 +956,17 @@ namespace PureVision_BasicHome_Editor
             {
                 StringBuilder sb = new StringBuilder();
                 bool isFirst = true;
-                string tmp = string.Empty;
+                string focusCondition = string.Empty;
                 foreach (BHMainItem item in items)
                 {
-                    tmp = this.focusConditionString + (item.ID != firstItemID ? item.ID.ToString() : this.idPrefix.ToString()) + ")";
+                    focusCondition = this.focusConditionString + (item.ID != firstItemID ? item.ID.ToString() : this.idPrefix.ToString()) + ")";
                     if (!isFirst)
                     {
-                        sb.Append("|" + tmp);
+                        sb.Append("|" + focusCondition);
                     }
                     else
                     {
-                        sb.Append(tmp);
+                        sb.Append(focusCondition);
                     }
 
                     isFirst = false;
@@ -986,7 +986,7 @@ namespace PureVision_BasicHome_Editor
         private void UpdateButtonStates()
         {
             BHMainItem item = buttonListView.SelectedItem as BHMainItem;
-            int num = buttonListView.SelectedIndex;
+            int index = buttonListView.SelectedIndex;
             if (item != null)
             {
                 removeMainButton.IsEnabled = item.Visible;
@@ -996,12 +996,12 @@ namespace PureVision_BasicHome_Editor
                 removeMainButton.IsEnabled = false;
             }
 
-            leftButton.IsEnabled = num > 0;
-            rightButton.IsEnabled = num > -1 && (num < buttonListView.Items.Count - 1);
-            editMainButton.IsEnabled = num >= 0;
+            leftButton.IsEnabled = index > 0;
+            rightButton.IsEnabled = index > -1 && (index < buttonListView.Items.Count - 1);
+            editMainButton.IsEnabled = index >= 0;
 
             item = labelListView.SelectedItem as BHMainItem;
-            num = labelListView.SelectedIndex;
+            index = labelListView.SelectedIndex;
             if (item != null)
             {
                 removeSubButton.IsEnabled = item.Visible;
@@ -1011,9 +1011,9 @@ namespace PureVision_BasicHome_Editor
                 removeSubButton.IsEnabled = false;
             }
 
-            upButton.IsEnabled = num > 0;
-            downButton.IsEnabled = num > -1 && (num < labelListView.Items.Count - 1);
-            editSubButton.IsEnabled = num >= 0;
+            upButton.IsEnabled = index > 0;
+            downButton.IsEnabled = index > -1 && (index < labelListView.Items.Count - 1);
+            editSubButton.IsEnabled = index >= 0;
         }
 
 
