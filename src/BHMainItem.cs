@@ -89,7 +89,7 @@ namespace PureVision_BasicHome_Editor
 
         public bool Enabled
         {
-            get { return PureVision_BasicHome_Editor.Utils.Utils.IsPluginEnabled(InternalName); }
+            get { return Utils.Utils.IsPluginEnabled(InternalName); }
         }
 
         public string Name { get { return LocalizedLabel; } }

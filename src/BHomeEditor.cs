@@ -7,6 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Xml;
+using PureVision_BasicHome_Editor.ItemEditor;
 
 namespace PureVision_BasicHome_Editor
 {
@@ -1033,9 +1034,8 @@ namespace PureVision_BasicHome_Editor
 
 
             int temp = item1.ID;
-            int temp2 = item2.ID;
+            item1.ID = item2.ID;
             item2.ID = temp;
-            item1.ID = temp2;
             // item1 moves to newIndex and item2 to prevIndex. The click handlers pass the selected
             // item as item1.
             _items[newIndex] = item1;
@@ -1047,9 +1047,8 @@ namespace PureVision_BasicHome_Editor
             for (int i = 0; i < (this.maxNumOfItems - 1); i++)
             {
                 temp = subItems1[i].ID;
-                temp2 = subItems2[i].ID;
+                subItems1[i].ID = subItems2[i].ID;
                 subItems2[i].ID = temp;
-                subItems1[i].ID = temp2;
             }
 
             buttonListView.EndInit();
@@ -1073,9 +1072,8 @@ namespace PureVision_BasicHome_Editor
             List<BHMainItem> subItems = selectedItem.subItems;
 
             int temp = item1.ID;
-            int temp2 = item2.ID;
+            item1.ID = item2.ID;
             item2.ID = temp;
-            item1.ID = temp2;
 
             subItems[newIndex] = item1;
             subItems[prevIndex] = item2;
@@ -1098,17 +1096,15 @@ namespace PureVision_BasicHome_Editor
             }
 
             BHMainItem newitem = (BHMainItem)item.Clone();
-            PureVision_BasicHome_Editor.ItemEditor.ItemEditorBase ie = new PureVision_BasicHome_Editor.ItemEditor.ItemEditorBase(newitem, false);
-            Window parentWindow = PureVision_BasicHome_Editor.Utils.Utils.FindParentWindow(this);
+            ItemEditorBase ie = new ItemEditorBase(newitem, false);
+            Window parentWindow = Utils.Utils.FindParentWindow(this);
             if (parentWindow != null)
             {
                 ie.Owner = parentWindow;
             }
             // The overlay covers the control for as long as the modal editor is open.
             rec_overlay.Visibility = Visibility.Visible;
-            bool? result = ie.ShowDialog();
-            // True only when ShowDialog returned true; null and false both skip the update.
-            if (result.GetValueOrDefault() && result.HasValue)
+            if (ie.ShowDialog() == true)
             {
                 labelListView.BeginInit();
                 int index = labelListView.SelectedIndex;
@@ -1233,15 +1229,14 @@ namespace PureVision_BasicHome_Editor
             }
 
             BHMainItem newitem = (BHMainItem)item.Clone();
-            PureVision_BasicHome_Editor.ItemEditor.ItemEditorBase ie = new PureVision_BasicHome_Editor.ItemEditor.ItemEditorBase(newitem, true);
-            Window parentWindow = PureVision_BasicHome_Editor.Utils.Utils.FindParentWindow(this);
+            ItemEditorBase ie = new ItemEditorBase(newitem, true);
+            Window parentWindow = Utils.Utils.FindParentWindow(this);
             if (parentWindow != null)
             {
                 ie.Owner = parentWindow;
             }
             rec_overlay.Visibility = Visibility.Visible;
-            bool? result = ie.ShowDialog();
-            if (result.GetValueOrDefault() && result.HasValue)
+            if (ie.ShowDialog() == true)
             {
                 buttonListView.BeginInit();
                 // The edited item gets the clone's sub-item list, so changes the editor makes to
