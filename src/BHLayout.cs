@@ -49,16 +49,16 @@ namespace PureVision_BasicHome_Editor
                 // get the controls node
                 if (root != null)
                 {
-                    XmlNode node1 = root.SelectSingleNode("controls");
+                    XmlNode controlsNode = root.SelectSingleNode("controls");
 
-                    if (node1 != null)
+                    if (controlsNode != null)
                     {
-                        XmlNode node2 = node1.SelectSingleNode("settings");
-                        if (node2 != null)
+                        XmlNode settingsNode = controlsNode.SelectSingleNode("settings");
+                        if (settingsNode != null)
                         {
-                            XmlNode node3 = node2.SelectSingleNode("reserved");
-                            if (node3 != null)
-                                Reserved = node3.InnerText == "yes";
+                            XmlNode reservedNode = settingsNode.SelectSingleNode("reserved");
+                            if (reservedNode != null)
+                                Reserved = reservedNode.InnerText == "yes";
                         }
                     }
                 }

@@ -100,7 +100,7 @@ namespace PureVision_BasicHome_Editor
         /// </summary>
         public static List<BHMainItem> GetSupportedPlugins()
         {
-            List<BHMainItem> tmpItems = new List<BHMainItem>();
+            List<BHMainItem> plugins = new List<BHMainItem>();
             XmlDocument doc = new XmlDocument();
             string file = Path.Combine(MainWindow.LayoutsPath, "SupportedPlugins.xml");
 
@@ -122,44 +122,44 @@ namespace PureVision_BasicHome_Editor
                         if (node != null)
                         {
                             BHMainItem item = new BHMainItem();
-                            XmlNode node1;
+                            XmlNode valueNode;
 
-                            node1 = node.SelectSingleNode("name");
-                            if (node1 != null)
-                                item.InternalName = node1.InnerText;
+                            valueNode = node.SelectSingleNode("name");
+                            if (valueNode != null)
+                                item.InternalName = valueNode.InnerText;
 
                             XmlNode labelNode = node.SelectSingleNode("label");
 
-                            node1 = node.SelectSingleNode("hover");
-                            if (node1 != null)
-                                item.HoverImage = node1.InnerText;
+                            valueNode = node.SelectSingleNode("hover");
+                            if (valueNode != null)
+                                item.HoverImage = valueNode.InnerText;
 
-                            node1 = node.SelectSingleNode("buttonFocus");
-                            if (node1 != null)
-                                item.FocusImage = node1.InnerText;
+                            valueNode = node.SelectSingleNode("buttonFocus");
+                            if (valueNode != null)
+                                item.FocusImage = valueNode.InnerText;
 
-                            node1 = node.SelectSingleNode("buttonNoFocus");
-                            if (node1 != null)
-                                item.NoFocusImage = node1.InnerText;
+                            valueNode = node.SelectSingleNode("buttonNoFocus");
+                            if (valueNode != null)
+                                item.NoFocusImage = valueNode.InnerText;
 
-                            node1 = node.SelectSingleNode("hyperlink");
-                            if (node1 != null)
-                                item.HyperLink = node1.InnerText;
+                            valueNode = node.SelectSingleNode("hyperlink");
+                            if (valueNode != null)
+                                item.HyperLink = valueNode.InnerText;
 
-                            node1 = node.SelectSingleNode("backdrop");
-                            if (node1 != null)
-                                item.Backdrop = node1.InnerText;
+                            valueNode = node.SelectSingleNode("backdrop");
+                            if (valueNode != null)
+                                item.Backdrop = valueNode.InnerText;
 
                             if (labelNode != null)
                             {
                                 item.Label = labelNode.InnerText;
-                                tmpItems.Add(item);
+                                plugins.Add(item);
                             }
                         }
                     }
                 }
 
-                return tmpItems;
+                return plugins;
             }
             catch (Exception) { }
             return null;

@@ -93,11 +93,11 @@ namespace PureVision_BasicHome_Editor.ItemEditor
         private void windowComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // The new choice takes over the old slot's ID so its position in the menu is kept.
-            int OldID = theItem.ID;
+            int oldID = theItem.ID;
             theItem = (BHMainItem)windowComboBox.SelectedItem;
-            theItem.ID = OldID;
+            theItem.ID = oldID;
             if (editorControl != null)
-                editorControl.DataContext = (BHMainItem)theItem.Clone();
+                editorControl.DataContext = theItem.Clone();
         }
 
         void okButton_Click(object sender, RoutedEventArgs e)

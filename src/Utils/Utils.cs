@@ -299,7 +299,7 @@ namespace PureVision_BasicHome_Editor.Utils
         {
             fullPath = path;
             // With no separator in the path LastIndexOf gives -1, so the whole path is kept.
-            sPath = path.Substring(path.LastIndexOf(Path.DirectorySeparatorChar) + 1); ;
+            sPath = path.Substring(path.LastIndexOf(Path.DirectorySeparatorChar) + 1);
         }
 
         public override string ToString()
