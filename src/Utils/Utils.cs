@@ -141,8 +141,6 @@ namespace PureVision_BasicHome_Editor.Utils
         /// </summary>
         internal static String MakeFileName(String strText)
         {
-            int iCount = 0;
-            int iCount1 = 0;
             if (strText == null) return String.Empty;
 
             if (strText.Length == 0) return String.Empty;
@@ -169,11 +167,9 @@ namespace PureVision_BasicHome_Editor.Utils
                 if (!bExit)
                     foreach (char c1 in c)
                     {
-                        iCount++;
                         if (!bExit)
                             foreach (char c2 in charInvalidFileChars)
                             {
-                                iCount1++;
                                 if (c1 == c2)
                                 {
                                     bExit = true;
